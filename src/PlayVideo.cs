@@ -75,6 +75,7 @@ public class PlayVideo : MonoBehaviour
         AudioClip movieAudio = www.GetAudioClip(false, true, AudioType.OGGVORBIS);
 
         holoFlixRenderer.material.mainTexture = movieTex;
+        holoFlixMovie = movieTex;
         holoFlixAudio.clip = movieAudio;
         // The depth view gets the same texture so colour and depth stay on one clip.
         depthMovieScript.changeMovie(movieTex);
