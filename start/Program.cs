@@ -14,7 +14,7 @@ public class Program
     public readonly GameObject panel;
     public readonly RectTransform content;
     public readonly GameObject depthMovie;
-    public bool quit;
+    private bool quit;
 
     private readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
     private readonly Button goUpButton;
@@ -101,7 +101,7 @@ public class Program
             case "":
                 break;
             case "click":
-                Button button = ShownButtons().FirstOrDefault(b => b.gameObject.GetComponentInChildren<Text>().text == rest);
+                Button button = ShownButtons().FirstOrDefault(b => Label(b) == rest);
                 if (button == null)
                 {
                     return "no shown button is labelled " + rest;
@@ -162,7 +162,7 @@ public class Program
     public string Screen()
     {
         List<string> lines = ShownButtons()
-            .Select(b => "button " + b.transform.localPosition.y + " " + b.gameObject.GetComponentInChildren<Text>().text).ToList();
+            .Select(b => "button " + b.transform.localPosition.y + " " + Label(b)).ToList();
         if (!panel.activeSelf)
         {
             lines.Add("browser hidden");
@@ -184,8 +184,13 @@ public class Program
         {
             return new Button[0];
         }
-        return content.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf)
+        return content.Cast<Transform>().Where(t => t.gameObject.activeSelf)
             .OrderByDescending(t => t.localPosition.y).Select(t => t.GetComponent<Button>()).ToList();
+    }
+
+    private static string Label(Button button)
+    {
+        return button.gameObject.GetComponentInChildren<Text>().text;
     }
 
     private T Add<T>(GameObject obj) where T : MonoBehaviour, new()
