@@ -11,11 +11,11 @@ using UnityEngine.UI;
 
 public class Program
 {
-    public readonly GameObject panel;
     public readonly RectTransform content;
     public readonly GameObject depthMovie;
     private bool quit;
 
+    private readonly GameObject panel;
     private readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
     private readonly Button goUpButton;
     private readonly UIControls uiControls;

@@ -51,11 +51,11 @@ public class PlayerTests : IDisposable
     public void BrowseListsFoldersThenAcceptedFilesAndGrowsTheContent()
     {
         Program program = Start("b/", "a/", ".hidden/", "c.ogv", "d.mp4", "e.MP4", "f.txt", "g.mp4", "h.ogv", "i.ogv");
-        string[] buttons = Buttons(program.Screen());
+        string screen = program.Screen();
 
-        Assert.Equal(new[] { "-50", "-100", "-150", "-200", "-250", "-300", "-350" }, buttons.Select(b => b.Split(' ')[0]));
-        Assert.Equal(new[] { "a", "b" }, Labels(program.Screen()).Take(2).OrderBy(n => n));
-        Assert.Equal(new[] { "c.ogv", "d.mp4", "g.mp4", "h.ogv", "i.ogv" }, Labels(program.Screen()).Skip(2).OrderBy(n => n));
+        Assert.Equal(new[] { "-50", "-100", "-150", "-200", "-250", "-300", "-350" }, Buttons(screen).Select(b => b.Split(' ')[0]));
+        Assert.Equal(new[] { "a", "b" }, Labels(screen).Take(2).OrderBy(n => n));
+        Assert.Equal(new[] { "c.ogv", "d.mp4", "g.mp4", "h.ogv", "i.ogv" }, Labels(screen).Skip(2).OrderBy(n => n));
         Assert.Equal(450, program.content.sizeDelta.y);
     }
 
