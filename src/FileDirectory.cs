@@ -106,7 +106,7 @@ public class FileDirectory : MonoBehaviour
 
 		for (int j = 0; j < files.Length; j++)
 		{
-			//if we already have a button, all we need to do is update it's name
+			//if we already have a button, update it's name and grow the content to reach it
 			if (activeButtons.Count > j)
 			{
 				bool isDirectory = true;
@@ -119,6 +119,10 @@ public class FileDirectory : MonoBehaviour
 				// This must be set before SetFileNames, which picks the click handler from it.
 				activeButtons[j]._isDirectory = isDirectory;
 				activeButtons[j].SetFileNames(files[j]);
+				if (Mathf.Abs(activeButtons[j]._rTrans.localPosition.y) + 100 > fileButtonParent.sizeDelta.y)
+				{
+					fileButtonParent.sizeDelta += new Vector2(0, -yIncrement);
+				}
 				// Once the last entry is placed, hide any leftover buttons from a longer previous
 				// listing.
 				if (j == files.Length - 1)

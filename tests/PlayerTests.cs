@@ -50,12 +50,15 @@ public class PlayerTests : IDisposable
     [Fact]
     public void BrowseListsFoldersThenAcceptedFilesAndGrowsTheContent()
     {
-        Program program = Start("b/", "a/", ".hidden/", "c.ogv", "d.mp4", "e.MP4", "f.txt", "g.mp4", "h.ogv", "i.ogv");
+        Program program = Start("b/1.mp4", "b/2.mp4", "b/3.mp4", "b/4.mp4", "b/5.mp4", "b/6.mp4", "b/7.mp4", "a/", ".hidden/", "c.ogv", "d.mp4", "e.MP4", "f.txt", "g.mp4", "h.ogv", "i.ogv");
         string screen = program.Screen();
 
         Assert.Equal(new[] { "-50", "-100", "-150", "-200", "-250", "-300", "-350" }, Buttons(screen).Select(b => b.Split(' ')[0]));
         Assert.Equal(new[] { "a", "b" }, Labels(screen).Take(2).OrderBy(n => n));
         Assert.Equal(new[] { "c.ogv", "d.mp4", "g.mp4", "h.ogv", "i.ogv" }, Labels(screen).Skip(2).OrderBy(n => n));
+        Assert.Equal(450, program.content.sizeDelta.y);
+        // A long folder that reuses the shown buttons grows the content too.
+        program.Type("click b");
         Assert.Equal(450, program.content.sizeDelta.y);
     }
 
