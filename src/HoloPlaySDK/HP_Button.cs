@@ -1,5 +1,4 @@
 using UnityEngine;
-using HoloPlaySDK;
 
 namespace HoloPlaySDK {
     /// <summary>
